@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public static class ConnectionChecker
+{
+	public static bool isConnectedToInternet()
+	{
+		return Application.internetReachability != NetworkReachability.NotReachable;
+	}
+}

@@ -1,0 +1,9 @@
+public static class PrefsKeys
+{
+	public enum LevelType
+	{
+		None,
+		House,
+		Garden
+	}
+}

@@ -1,0 +1,4 @@
+public static class SceneManager
+{
+	public const string mainMenu = "MainMenu";
+}
