@@ -50,10 +50,7 @@ public static class ABTestSettings
 			}
 			else
 			{
-				// newTest is the matching entry from the response, or a default ABTest when there
-				// was no match. In the second case the prefs update targets the disabled id, not
-				// activeTests[i].id.
-				desactivateTestInPrefs(newTest);
+				desactivateTestInPrefs(activeTests[i]);
 				activeTests.RemoveAt(i);
 			}
 		}
