@@ -44,10 +44,13 @@ public class AssetBundleLoader : MonoBehaviour
 	{
 		connectionLost = !ConnectionChecker.isConnectedToInternet();
 
-		// With no connection and no progress since the drop, this returns and nothing is scheduled
-		// again, so connection polling stops for good.
+		// With no connection and no progress since the drop, the next CDN is tried; the reloaded
+		// scene polls again.
 		if (connectionLost && lastProgress == progressOfScenes)
+		{
+			StartCoroutine(changeCDN());
 			return;
+		}
 
 		// Progress moved or the connection came back, so the regular polling resumes.
 		InvokeRepeating("checkConnection", CHECK_CONNECTION_INTERVAL, CHECK_CONNECTION_INTERVAL);
