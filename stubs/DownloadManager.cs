@@ -53,7 +53,7 @@ public class DownloadManager : MonoBehaviour
 
 		foreach (KeyValuePair<string, WWW> request in requests)
 		{
-			if (request.Value.isDone && request.Value.error == null && !handedOn.Contains(request.Key))
+			if (GetWWW(request.Key) != null && !handedOn.Contains(request.Key))
 			{
 				handedOn.Add(request.Key);
 				BundleData bundle = Built(request.Key);
