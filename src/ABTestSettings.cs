@@ -257,8 +257,8 @@ public static class ABTestSettings
 
 	/// <summary>
 	/// Replaces every local test with the active server tests, saves them, and then merges the
-	/// response kept from the last call to applyMultipleABTests. A null list leaves everything as
-	/// it is.
+	/// response kept from the last call to applyMultipleABTests, if one was kept. A null list leaves
+	/// everything as it is.
 	/// </summary>
 	public static void parseMultipleABTestsAfterLogin(List<ABTest> serverTests)
 	{
@@ -281,7 +281,8 @@ public static class ABTestSettings
 		saveTestsInPrefs();
 		Debug.Log("parse multi ab cnt 3 :"+activeTests.Count);
 		Debug.Log("parse multi ab cnt 4 :"+lastServerResponse.Count);
-		applyMultipleABTests(lastServerResponse);
+		if (lastServerResponse.Count > 0)
+			applyMultipleABTests(lastServerResponse);
 	}
 }
 

@@ -135,6 +135,8 @@ public class GameTests
 	[Fact]
 	public void AfterSignInThePlayersTestsReplaceTheLocalOnes()
 	{
+		ABTestSettings.parseMultipleABTestsAfterLogin(new List<ABTest>() { Test("OWN", true) });
+		Assert.True(PrefsKeysBackend.getAbtestEnabled("OWN"));
 		ABTestSettings.applyMultipleABTests(new List<ABTest>() { Test("SHARED", true, "server") });
 		BrainCloudConnect.Instance.emailAuthenticated = true;
 		ABTestSettings.parseMultipleABTestsAfterLogin(null);
