@@ -14,6 +14,8 @@ public class AssetBundleLoader : MonoBehaviour
 	private const float CHECK_CONNECTION_INTERVAL = 5.0f;
 	private const float CHECK_PROGRESS_INTERVAL = 8.0f;
 
+	private static Dictionary<string, AssetBundle> loadedBundles = new Dictionary<string, AssetBundle>();
+
 	/// <summary>
 	/// Shows the seconds elapsed since Start on the download screen every frame.
 	/// </summary>
@@ -278,17 +280,17 @@ public class AssetBundleLoader : MonoBehaviour
 
 	public static void ReloadExistingAssetBundles()
 	{
-		if (AssetBundleConfig.ASSET_BUNDLES.Count > 0)
+		if (AssetBundleConfig.DOWNLOADED_ASSET_BUNDLES.Count > 0)
 		{
-			foreach (string bundleName in AssetBundleConfig.ASSET_BUNDLES)
+			foreach (string bundleName in AssetBundleConfig.DOWNLOADED_ASSET_BUNDLES)
 			{
 				LoadDownloadedBundleIfNeeded(bundleName);
 			}
 		}
 		
-		if (AssetBundleConfig.SCENE_BUNDLES.Count > 0)
+		if (AssetBundleConfig.DOWNLOADED_SCENE_BUNDLES.Count > 0)
 		{
-			foreach (string bundleName in AssetBundleConfig.SCENE_BUNDLES)
+			foreach (string bundleName in AssetBundleConfig.DOWNLOADED_SCENE_BUNDLES)
 			{
 				LoadDownloadedBundleIfNeeded(bundleName);
 			}
@@ -312,21 +314,24 @@ public class AssetBundleLoader : MonoBehaviour
 		{
 			AssetBundle currentBundle = currentwww.assetBundle;
 			currentBundle.LoadAll();
+			loadedBundles[bundleName] = currentBundle;
 
 			AssetBundleConfig.LOADED_ASSET_BUNDLES.Add(bundleName);
 		}
+
+		currentwww.Dispose();
 	}
 
 	public static void UnloadDownloadedBundle(string bundleName)
 	{
-		WWW currentwww = WWW.LoadFromCacheOrDownload(PrefsKeysBackend.getDownloadedBundleUrl(bundleName), PrefsKeysBackend.getDownloadedBundleVersion(bundleName));
-		if (currentwww.error == null)
+		AssetBundle currentBundle;
+		if (loadedBundles.TryGetValue(bundleName, out currentBundle))
 		{
-			AssetBundle currentBundle = currentwww.assetBundle;
 			currentBundle.Unload(false);
+			loadedBundles.Remove(bundleName);
 		}
 		
-		currentwww.Dispose();
+		AssetBundleConfig.LOADED_ASSET_BUNDLES.Remove(bundleName);
 	}
 	
 	/// <summary>

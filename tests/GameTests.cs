@@ -71,6 +71,11 @@ public class GameTests
 		RunLoader();
 		Assert.Equal(new[] { "Level_1", "Level_2" }, AssetBundleConfig.LOADED_ASSET_BUNDLES);
 		Assert.Equal(new[] { "Level_1", "Level_2" }, AssetBundleConfig.DOWNLOADED_SCENE_BUNDLES);
+
+		AssetBundleLoader.UnloadDownloadedBundle("Level_1");
+		Assert.Equal(new[] { "Level_2" }, AssetBundleConfig.LOADED_ASSET_BUNDLES);
+		AssetBundleLoader.ReloadExistingAssetBundles();
+		Assert.Equal(new[] { "Level_2", "Level_1" }, AssetBundleConfig.LOADED_ASSET_BUNDLES);
 	}
 
 	[Fact]
