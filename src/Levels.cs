@@ -55,23 +55,10 @@ public class Levels
 	public static readonly Levels Instance = new Levels();
 
 	/// <summary>
-	/// The game's levels with their default ("normal") star thresholds.
+	/// The game's levels, the twelve that DifficultyTestProcessor names, with their default ("normal")
+	/// star thresholds.
 	/// </summary>
-	private List<LevelData> levels = new List<LevelData>()
-	{
-		new LevelData(new LevelParams(PrefsKeys.LevelType.House,0,0), 1,5000,8000),
-		new LevelData(new LevelParams(PrefsKeys.LevelType.Garden,0,0), 4000,8000,12000),
-		new LevelData(new LevelParams(PrefsKeys.LevelType.House,1,0), 8000,14000,25000),
-		new LevelData(new LevelParams(PrefsKeys.LevelType.Garden,2,0), 20000,35000,55000),
-		new LevelData(new LevelParams(PrefsKeys.LevelType.Garden,3,0), 35000,55000,75000),
-		new LevelData(new LevelParams(PrefsKeys.LevelType.Garden,4,0), 50000,65000,100000),
-		new LevelData(new LevelParams(PrefsKeys.LevelType.House,1000,0), 50000,58000,65000),
-		new LevelData(new LevelParams(PrefsKeys.LevelType.Garden,1000,0), 55000,60000,65000),
-		new LevelData(new LevelParams(PrefsKeys.LevelType.House,1001,0), 75000,90000,110000),
-		new LevelData(new LevelParams(PrefsKeys.LevelType.Garden,1002,0), 110000,125000,140000),
-		new LevelData(new LevelParams(PrefsKeys.LevelType.Garden,1003,0), 140000,160000,180000),
-		new LevelData(new LevelParams(PrefsKeys.LevelType.Garden,1004,0), 160000,200000,240000)
-	};
+	private List<LevelData> levels = DifficultyTestProcessor.normalModifier.ConvertAll(m => new LevelData(m.levelParams, m.star1, m.star2, m.star3));
 
 	/// <summary>
 	/// The level with the same type and numbers, or null.
