@@ -80,7 +80,7 @@ public static class ABTestSettings
 
 	private static List<ABTest> removeTestWithIDFromList(List<ABTest> abList, string id)
 	{
-		ABTest abTest = new ABTest();
+		ABTest abTest;
 		if (listContainsActiveABTestWithID(abList,id,out abTest))
 		{
 			abList.Remove(abTest);
@@ -129,7 +129,7 @@ public static class ABTestSettings
 		string [] ids = abTestIDS.Split(',');
 		activeTests = new List<ABTest>();
 		if (ids.Length < 1) return;
-		ABTest newActiveTest = new ABTest();
+		ABTest newActiveTest;
 		for (int i=0;i<ids.Length;i++)
 		{
 			 newActiveTest = readTestFromPrefs(ids[i]);

@@ -8,7 +8,7 @@ public class CustomABTestController : MonoBehaviour
 	/// </summary>
 	public static void ApplyActiveCustomTests()
 	{
-		ABTest abTest = new ABTest();
+		ABTest abTest;
 		if(ABTestSettings.listContainsActiveABTestWithID(ABTestSettings.activeTests, "DIFFICULTY001", out abTest))
 		{
 			DifficultyTestProcessor.processDifficultyTest(abTest.variant);

@@ -81,7 +81,7 @@ public class DifficultyTestProcessor : MonoBehaviour
 	/// </summary>
 	public static void processModifiersList(List<LevelDifficultyModifier> modifiers)
 	{
-		LevelData ldata = new LevelData();
+		LevelData ldata;
 		for(int i=0;i<modifiers.Count;i++)
 		{
 			ldata = Levels.Instance.getLevelData(modifiers[i].levelParams);

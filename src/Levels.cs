@@ -21,10 +21,6 @@ public class LevelData
 	public int pointsTwoStar;
 	public int pointsThreeStar;
 
-	public LevelData()
-	{
-	}
-
 	public LevelData(LevelParams t_levelParams, int oneStar, int twoStar, int threeStar)
 	{
 		levelParams = t_levelParams;
