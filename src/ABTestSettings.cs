@@ -104,7 +104,6 @@ public static class ABTestSettings
 	public static bool listContainsActiveABTestWithID(List<ABTest> abList, string id, out ABTest newTest, bool activeForNewRequired = false)
 	{
 		newTest = new ABTest();
-		int listCount = abList.Count;
 		for (int i=0;i<abList.Count;i++)
 		{
 			if (abList[i].id == id)
@@ -132,8 +131,8 @@ public static class ABTestSettings
 		ABTest newActiveTest;
 		for (int i=0;i<ids.Length;i++)
 		{
-			 newActiveTest = readTestFromPrefs(ids[i]);
-			if (newActiveTest.id != ABTestSettings.DISABLED_TEST_ID && ! activeTests.Contains(newActiveTest))
+			newActiveTest = readTestFromPrefs(ids[i]);
+			if (newActiveTest.id != DISABLED_TEST_ID && ! activeTests.Contains(newActiveTest))
 				activeTests.Add(newActiveTest);
 		}
 	}
@@ -268,7 +267,6 @@ public static class ABTestSettings
 		{
 			desactivateTestInPrefs(activeTests[i]);
 			activeTests.RemoveAt(i);
-			continue;
 		}
 		Debug.Log("parse multi ab cnt 2 :"+activeTests.Count);
 		for (int i=0;i<serverTests.Count;i++)
