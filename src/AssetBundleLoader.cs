@@ -255,9 +255,7 @@ public class AssetBundleLoader : MonoBehaviour
 	/// </summary>
 	public static void SaveDownloadedUrl(string bundleName, int version)
 	{
-		string urlFinal;
-		
-		urlFinal = AssetBundleConfig.GetCurrentURL(string.Empty, true);
+		string urlFinal = AssetBundleConfig.GetCurrentURL(string.Empty, true);
 		
 		string bundleUrl = urlFinal+"/"+bundleName+".assetBundle";
 		

@@ -19,10 +19,7 @@ public class UitextureReplacer : MonoBehaviour
 			return;
 		}
 		
-		UnityEngine.Object o = BundleDownloader.Instance.getObjectFromBundle (bundleName, texName);		
-		if (o == null) return;
-		
-		Texture tex = (Texture)o;
+		Texture tex = (Texture)BundleDownloader.Instance.getObjectFromBundle (bundleName, texName);
 		if (tex == null) return;
 		
 		uiTexture.mainTexture = tex;
